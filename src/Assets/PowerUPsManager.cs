@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class PowerUPsManager : MonoBehaviour {
+    void Start()
+    {
+    }
+    void Update()
+    {
+    }
+}
