@@ -1,0 +1,35 @@
+// Stand-in for Unity's UI (UnityEngine.UI), which cannot be had here: texts, images and buttons, no drawing.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.UI
+{
+	public class Text : Behaviour
+	{
+		public string text = "";
+	}
+
+	public class Image : Behaviour
+	{
+		public Sprite sprite;
+		public Color color = new Color(1, 1, 1, 1);
+	}
+
+	public class Button : Behaviour
+	{
+		public ButtonClickedEvent onClick = new ButtonClickedEvent();
+
+		public class ButtonClickedEvent
+		{
+			readonly List<Action> listeners = new List<Action>();
+			public void AddListener(Action call) { listeners.Add(call); }
+
+			// A click.
+			public void Invoke()
+			{
+				foreach (Action call in listeners.ToArray())
+					call();
+			}
+		}
+	}
+}
