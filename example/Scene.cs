@@ -235,6 +235,7 @@ public static class Scene
 		player.ChallengeMsg = challengeMsg;
 		player.Animate = true;
 		player.animator = jelly.AddComponent<Animator>();
+		player.DeathEffect = death;
 		player.HeadStartFlame = New("HeadStartFlame", jelly.transform, 0, 0);
 		player.HeadStartFlame.SetActive(false);
 		player.Bubble = New("Bubble", jelly.transform, 0, 0);
