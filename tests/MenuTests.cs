@@ -130,4 +130,33 @@ public class MenuTests
 		Assert.Contains("Menus: HomeMenu, SoundButton, MusicButton\n", screen);
 		Assert.Contains("Ads asked for: 1", screen);
 	}
+
+	[Fact]
+	public void SoundAndMusicTogglesSilenceTheGameAndAreKeptAfterARestart()
+	{
+		Host host = Game.Start();
+		host.Do("ToggleSoundEffects");
+		Assert.DoesNotContain("Sounds", host.Do("OpenGoalsMenu"));
+		Assert.Contains("Music: off", host.Do("ToggleMusic"));
+		string screen = host.Do("RestartGame");
+		Assert.DoesNotContain("Sounds", screen);
+		Assert.Contains("Music: off", screen);
+		Assert.Equal((1, 1), (PlayerPrefs.GetInt("SoundON"), PlayerPrefs.GetInt("MusicON")));
+		host.Do("ToggleSoundEffects");
+		Assert.Contains("Sounds: Click", host.Do("Pause"));
+	}
+
+	[Fact]
+	public void EquippingACharacterWithoutItsOwnSoundsBringsBackTheMainDeathAndReviveSounds()
+	{
+		Host host = Game.Start(("PlayerUnlocked1", 1));
+		host.Do("OpenCharactersMenu");
+		host.Do("CharactersNavigateRight");
+		host.Do("PurchaseCharacter");
+		AudioManager audio = Game.Find<AudioManager>();
+		Assert.Equal(("RunnerDeath", "RunnerRevive"), (audio.DeathSound.name, audio.ReviveSound.name));
+		host.Do("CharactersNavigateLeft");
+		host.Do("PurchaseCharacter");
+		Assert.Equal(("Death", "Revive"), (audio.DeathSound.name, audio.ReviveSound.name));
+	}
 }

@@ -371,7 +371,7 @@ public class UIManager : MonoBehaviour
         }
         else
         {
-            AudioScript.DeathSound = AudioScript.DeathSound;
+            AudioScript.DeathSound = AudioScript.MainDeathSound;
         }
 
         if (Players[PlayerPrefs.GetInt("PlayerID", 0)].ReviveSound != null)
@@ -380,7 +380,7 @@ public class UIManager : MonoBehaviour
         }
         else
         {
-            AudioScript.ReviveSound = AudioScript.ReviveSound;
+            AudioScript.ReviveSound = AudioScript.MainReviveSound;
         }
     }
 
@@ -395,7 +395,7 @@ public class UIManager : MonoBehaviour
 
     void Update()
     {
-        if (IsSoundON)
+        if (AudioScript.IsSoundON)
         {
             PlayerPrefs.SetInt("SoundON", 0);
 
@@ -405,7 +405,7 @@ public class UIManager : MonoBehaviour
             PlayerPrefs.SetInt("SoundON", 1);
         }
 
-        if (IsMusicON)
+        if (AudioScript.IsMusicON)
         {
             PlayerPrefs.SetInt("MusicON", 0);
         }
@@ -613,9 +613,9 @@ public class UIManager : MonoBehaviour
 
     public void ToggleSoundEffects()
     {
-        IsSoundON = !IsSoundON;
+        AudioScript.IsSoundON = !AudioScript.IsSoundON;
 
-        if (!IsSoundON)
+        if (!AudioScript.IsSoundON)
         {
             SoundImage.sprite = SoundOFF;
         }
@@ -627,9 +627,9 @@ public class UIManager : MonoBehaviour
 
     public void ToggleMusic()
     {
-        IsMusicON = !IsMusicON;
+        AudioScript.IsMusicON = !AudioScript.IsMusicON;
 
-        if (IsMusicON)
+        if (AudioScript.IsMusicON)
         {
             AudioScript.GetComponent<AudioSource>().clip = AudioScript.Music;
             AudioScript.GetComponent<AudioSource>().Play();
