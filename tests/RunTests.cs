@@ -41,6 +41,20 @@ public class RunTests
 	}
 
 	[Fact]
+	public void TheRunnerJumpsOnATouchOnTheGroundAndFallsBack()
+	{
+		Host host = Game.Running(("PlayerUnlocked1", 1), ("PlayerID", 1));
+		PlayerMovement player = Game.Find<PlayerMovement>();
+		Assert.Equal(PlayerMovement.GameControls.RunAndJump, player.GameControl);
+		host.Do("hold");
+		host.Do("wait 0.5");
+		Assert.InRange(player.transform.position.y, player.MinY + 2, player.MaxY);
+		host.Do("release");
+		host.Do("wait 2");
+		Assert.Equal(player.MinY, player.transform.position.y, 1);
+	}
+
+	[Fact]
 	public void StarsAddToTheRunAndTheSavedCoinsTwiceUnderDoubleCoins()
 	{
 		Host host = Game.Running(("Coins", 7));
