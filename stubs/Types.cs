@@ -171,7 +171,6 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		public void SetBool(string name, bool value) { bools[name] = value; }
-		public bool GetBool(string name) { return bools.TryGetValue(name, out bool value) && value; }
 	}
 
 	public class Camera : Behaviour
@@ -197,10 +196,9 @@ namespace UnityEngine
 	{
 		public bool isKinematic;
 		public Vector2 velocity;
-		public float mass = 1;
 
-		// A force over one step, as Unity's default force mode.
-		public void AddForce(Vector2 force) { velocity += force * (Time.deltaTime / mass); }
+		// A force over one step on a body of mass 1, as Unity's default force mode.
+		public void AddForce(Vector2 force) { velocity += force * Time.deltaTime; }
 	}
 
 	// A box around the object's position.

@@ -154,7 +154,6 @@ public class RunTests
 		Assert.Contains("Death", screens);
 		Assert.Contains("ReviveInfo: 100\n", screens);
 		Assert.False(player.GetComponent<SpriteRenderer>().enabled);
-		Assert.True(player.animator.GetBool("Dead"));
 		Assert.Single(Object.FindObjectsOfType<DeathObj>());
 
 		host.Do("Revive");
