@@ -167,10 +167,10 @@ namespace UnityEngine
 
 	public class SpriteRenderer : Behaviour { }
 
+	// No renderer: the animation states set are not played.
 	public class Animator : Behaviour
 	{
-		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-		public void SetBool(string name, bool value) { bools[name] = value; }
+		public void SetBool(string name, bool value) { }
 	}
 
 	public class Camera : Behaviour
