@@ -23,13 +23,6 @@ namespace UnityEngine.UI
 		{
 			readonly List<Action> listeners = new List<Action>();
 			public void AddListener(Action call) { listeners.Add(call); }
-
-			// A click.
-			public void Invoke()
-			{
-				foreach (Action call in listeners.ToArray())
-					call();
-			}
 		}
 	}
 }
