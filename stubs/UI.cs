@@ -1,6 +1,5 @@
 // Stand-in for Unity's UI (UnityEngine.UI), which cannot be had here: texts, images and buttons, no drawing.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.UI
 {
@@ -21,8 +20,8 @@ namespace UnityEngine.UI
 
 		public class ButtonClickedEvent
 		{
-			readonly List<Action> listeners = new List<Action>();
-			public void AddListener(Action call) { listeners.Add(call); }
+			// No clicks here: the start calls UIManager's methods by name.
+			public void AddListener(Action call) { }
 		}
 	}
 }
