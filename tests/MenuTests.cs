@@ -81,6 +81,11 @@ public class MenuTests
 		Assert.Contains("LevelInfo: Level: 5", screen);
 		Assert.Contains("MissionDescription1: Collect 6 stars in one game.", screen);
 		Assert.Contains("CoinsInfo: 7000\n", screen);
+
+		for (int i = 0; i < 11; i++)
+			host.Do("UnlockMission " + i % 3);
+		Assert.Contains("MissionDescription1: Collect 9 stars in one game.", host.Do("UnlockMission 2"));
+		Assert.Equal(3, PlayerPrefs.GetInt("MissionStage", 1));
 	}
 
 	[Fact]
