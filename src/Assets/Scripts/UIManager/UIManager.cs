@@ -103,14 +103,14 @@ public class UIManager : MonoBehaviour
 
         PauseID = 0;
 
-        if (PlayerPrefs.GetInt("ChallengeDateDay", (int)-1) == -1)
+        if (PlayerPrefs.GetInt("ChallengeDateDay", -1) == -1)
         {
             PlayerPrefs.SetInt("ChallengeDateDay", DateTime.Now.Day);
             PlayerPrefs.SetInt("ChallengeDateMonth", DateTime.Now.Month);
             PlayerPrefs.SetInt("ChallengeDateYear", DateTime.Now.Year);
             PlayerPrefs.SetInt("ChallengeON", 1);
         }
-        else if (PlayerPrefs.GetInt("ChallengeDateDay", (int)-1) != DateTime.Now.Day || PlayerPrefs.GetInt("ChallengeDateMonth", (int)-1) != DateTime.Now.Month || PlayerPrefs.GetInt("ChallengeDateYear", (int)-1) != DateTime.Now.Year)
+        else if (PlayerPrefs.GetInt("ChallengeDateDay", -1) != DateTime.Now.Day || PlayerPrefs.GetInt("ChallengeDateMonth", -1) != DateTime.Now.Month || PlayerPrefs.GetInt("ChallengeDateYear", -1) != DateTime.Now.Year)
         {
             PlayerPrefs.SetInt("ChallengeDateDay", DateTime.Now.Day);
             PlayerPrefs.SetInt("ChallengeDateMonth", DateTime.Now.Month);
@@ -416,7 +416,7 @@ public class UIManager : MonoBehaviour
 
         Controller = Players[PlayerPrefs.GetInt("PlayerID")].Obj.GetComponent<PlayerMovement>();
 
-        if (PlayerPrefs.GetInt("ChallengeDateDay", (int)-1) != DateTime.Now.Day || PlayerPrefs.GetInt("ChallengeDateMonth", (int)-1) != DateTime.Now.Month || PlayerPrefs.GetInt("ChallengeDateYear", (int)-1) != DateTime.Now.Year)
+        if (PlayerPrefs.GetInt("ChallengeDateDay", -1) != DateTime.Now.Day || PlayerPrefs.GetInt("ChallengeDateMonth", -1) != DateTime.Now.Month || PlayerPrefs.GetInt("ChallengeDateYear", -1) != DateTime.Now.Year)
         {
             PlayerPrefs.SetInt("ChallengeDateDay", DateTime.Now.Day);
             PlayerPrefs.SetInt("ChallengeDateMonth", DateTime.Now.Month);
@@ -868,7 +868,7 @@ public class UIManager : MonoBehaviour
             }
             else
             {
-                Level.PowerUP[i].UpgradeText.text = Level.PowerUP[i].Name + "(single use: " + PlayerPrefs.GetInt(Level.PowerUP[i].Name + "Amount", (int)0) + "): " + Level.PowerUP[i].Description + Length;
+                Level.PowerUP[i].UpgradeText.text = Level.PowerUP[i].Name + "(single use: " + PlayerPrefs.GetInt(Level.PowerUP[i].Name + "Amount", 0) + "): " + Level.PowerUP[i].Description + Length;
                 Price = Level.PowerUP[i].Price;
                 Level.PowerUP[i].UpgradeButtonText.text = Price.ToString();
             }
@@ -1365,7 +1365,7 @@ public class UIManager : MonoBehaviour
 
             int ID = Level.UnSpawnablePowerUP[x];
 
-            if (PlayerPrefs.GetInt(Level.PowerUP[ID].Name + "Amount", (int)0) > 0 && !Level.PowerUP[ID].Used)
+            if (PlayerPrefs.GetInt(Level.PowerUP[ID].Name + "Amount", 0) > 0 && !Level.PowerUP[ID].Used)
             {
                 int IDN = x;
 
@@ -1390,7 +1390,7 @@ public class UIManager : MonoBehaviour
         PlayerPrefs.SetInt("TotalPowerUPs", PlayerPrefs.GetInt("TotalPowerUPs", 0) + 1);
         PlayerPrefs.SetInt("MissionUse" + Level.PowerUP[ActualID].Name, PlayerPrefs.GetInt("MissionUse" + Level.PowerUP[ActualID].Name, 0) + 1);
 
-        PlayerPrefs.SetInt(Level.PowerUP[ActualID].Name + "Amount", PlayerPrefs.GetInt(Level.PowerUP[ActualID].Name + "Amount", (int)0) - 1);
+        PlayerPrefs.SetInt(Level.PowerUP[ActualID].Name + "Amount", PlayerPrefs.GetInt(Level.PowerUP[ActualID].Name + "Amount", 0) - 1);
 
         Level.EnablePowerUP(ActualID);
 
