@@ -458,25 +458,25 @@ public class UIManager : MonoBehaviour
 
         if (MenuID == 5)
         {
-            int num = 23 - System.DateTime.Now.Hour;
-            int num2 = 59 - System.DateTime.Now.Minute;
-            int num3 = 59 - System.DateTime.Now.Second;
+            int hoursLeft = 23 - System.DateTime.Now.Hour;
+            int minutesLeft = 59 - System.DateTime.Now.Minute;
+            int secondsLeft = 59 - System.DateTime.Now.Second;
 
-            string hours = num.ToString();
-            string minutes = num2.ToString();
-            string seconds = num3.ToString();
+            string hours = hoursLeft.ToString();
+            string minutes = minutesLeft.ToString();
+            string seconds = secondsLeft.ToString();
 
-            if (num < 10)
+            if (hoursLeft < 10)
             {
-                hours = "0" + num.ToString();
+                hours = "0" + hoursLeft.ToString();
             }
-            if (num2 < 10)
+            if (minutesLeft < 10)
             {
-                minutes = "0" + num2.ToString();
+                minutes = "0" + minutesLeft.ToString();
             }
-            if (num3 < 10)
+            if (secondsLeft < 10)
             {
-                seconds = "0" + num3.ToString();
+                seconds = "0" + secondsLeft.ToString();
             }
 
             if (PlayerPrefs.GetInt("ChallengeON", 1) == 0)
