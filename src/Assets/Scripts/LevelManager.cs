@@ -199,7 +199,7 @@ public class LevelManager : MonoBehaviour {
 
 		if(UpLimit != null){
 			if(Controller.GameControl == PlayerMovement.GameControls.RunAndJump){
-				GameObject NewUpLimit = Instantiate(UpLimit, new Vector3(0, Controller.MaxY, 0), Quaternion.identity) as GameObject;
+				Instantiate(UpLimit, new Vector3(0, Controller.MaxY, 0), Quaternion.identity);
 			}
 		}
 	}
@@ -225,7 +225,7 @@ public class LevelManager : MonoBehaviour {
 		for(int i=0; i < WavePool.Length; i++){
 			WavePool[i] = new WavePoolVars();
 			WavePool[i].Obj = new GameObject[1];
-			WavePool[i].Obj[0] = Instantiate(Wave[i].Obj, Wave[i].Obj.transform.position, Quaternion.identity) as GameObject;
+			WavePool[i].Obj[0] = Instantiate(Wave[i].Obj, Wave[i].Obj.transform.position, Quaternion.identity);
 			WavePool[i].Obj[0].SetActive(false);
 		}
 	}
@@ -415,8 +415,8 @@ public class LevelManager : MonoBehaviour {
 			if(Num == 0){
 				int Y = Random.Range((int)Controller.MinY, (int)Controller.MaxY);
 				Vector3 p = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0f, 0f));
-				GameObject NewRocket = Instantiate(Rocket, new Vector3(Player.gameObject.transform.position.x + 120, Y, 0), Rocket.transform.rotation) as GameObject;
-				GameObject Alert = Instantiate(RocketAlert, new Vector3(p.x - 2, Y, 0), Quaternion.identity) as GameObject;
+				GameObject NewRocket = Instantiate(Rocket, new Vector3(Player.gameObject.transform.position.x + 120, Y, 0), Rocket.transform.rotation);
+				GameObject Alert = Instantiate(RocketAlert, new Vector3(p.x - 2, Y, 0), Quaternion.identity);
 				NewRocket.gameObject.GetComponent<LevelObj>().RocketAlert = Alert;
 				Controller.PlaySound(Controller.AudioScript.AlertSound);
 			}
@@ -490,7 +490,7 @@ public class LevelManager : MonoBehaviour {
 			//No Found New Wave At Pool - Max Pool Size Reached, Instantiate New Wave
 			if(FoundWave == false){
 				WaveID = WavePool[Num].Obj.Length;
-				CreatedWave = Instantiate(Wave[Num].Obj, Wave[Num].Obj.transform.position, Quaternion.identity) as GameObject;
+				CreatedWave = Instantiate(Wave[Num].Obj, Wave[Num].Obj.transform.position, Quaternion.identity);
 				List <GameObject> Aux = new List <GameObject> (WavePool[Num].Obj);
 				Aux.Add(CreatedWave);
 				WavePool[Num].Obj = Aux.ToArray();
@@ -544,11 +544,11 @@ public class LevelManager : MonoBehaviour {
 
 				GameObject NewPower = null;
 				if(CreateDailyItem == true){
-					NewPower = Instantiate(DailyItem, PowerUPs[NumPUObj].transform.position, Quaternion.identity) as GameObject;
+					NewPower = Instantiate(DailyItem, PowerUPs[NumPUObj].transform.position, Quaternion.identity);
 					CreatePowerUP = false;
 					CreateDailyItem = false;
 				}else if(PowerUP[PowerUPID].Obj != null){
-					NewPower = Instantiate(PowerUP[PowerUPID].Obj, PowerUPs[NumPUObj].transform.position, Quaternion.identity) as GameObject;
+					NewPower = Instantiate(PowerUP[PowerUPID].Obj, PowerUPs[NumPUObj].transform.position, Quaternion.identity);
 					CreatePowerUP = false; 
 					NewPower.gameObject.GetComponent<LevelObj>().PowerUPID = PowerUPID;
 				}else{
